@@ -138,7 +138,7 @@ namespace BravoRa.Engine.Controllers
                 for (int k = 0; k < controllerTypes.Count; k++)
                 {                   
                     ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int), default(PlayerIndex).GetType() });
-                    object returnObj = ctor.Invoke(new object[] { 0, typeof(PlayerIndex) });
+                    object returnObj = ctor.Invoke(new object[] { 0, i });
                     if (returnObj is Controller) 
                         controllers.Add(returnObj as Controller);
                 }
@@ -157,7 +157,7 @@ namespace BravoRa.Engine.Controllers
             {
                 for (int k = 0; k < controllerTypes.Count; k++)
                 {
-                    ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int) });
+                    ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(PlayerIndex) });
                     object returnObj = ctor.Invoke(new object[] { i });
                     if (returnObj is Controller)
                     {
