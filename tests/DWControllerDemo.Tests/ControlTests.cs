@@ -18,20 +18,20 @@ namespace DWControllerDemo.Tests
         public void KeyboardControlFiresWhileItsKeyIsDownOncePerInterval()
         {
             int fired = 0;
-            KeyboardControl control = new KeyboardControl(Keys.A, a => fired++, 50);
+            KeyboardControl control = new KeyboardControl(Keys.A, a => fired++, 200);
             KeyboardState down = new KeyboardState(Keys.A);
 
             control.Update(down, ref args);
             Assert.Equal(0, fired);
-            Thread.Sleep(60);
+            Thread.Sleep(210);
             control.Update(down, ref args);
             Assert.Equal(1, fired);
             control.Update(down, ref args);
             Assert.Equal(1, fired);
-            Thread.Sleep(60);
+            Thread.Sleep(210);
             control.Update(new KeyboardState(Keys.B), ref args);
             Assert.Equal(1, fired);
-            Thread.Sleep(60);
+            Thread.Sleep(210);
             control.Update(down, ref args);
             Assert.Equal(2, fired);
         }
