@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using BravoRa.Engine.Controllers;
-using DWControllerDemo;
 
 namespace DWControllerDemo.Tests
 {
@@ -20,8 +19,8 @@ namespace DWControllerDemo.Tests
 
         public readonly Thread Thread;
         public Exception Error;
-        public ControllerDemo Game;
-        public ControllerManager Manager;
+        public readonly ControllerDemo Game;
+        public readonly ControllerManager Manager;
 
         public RunningProgram()
         {
@@ -34,7 +33,6 @@ namespace DWControllerDemo.Tests
             Until(() => ControllerDemo._self != null && ControllerDemo._self.character != null);
             Game = ControllerDemo._self;
             FieldInfo field = typeof(ControllerDemo).GetField("controllerManager", BindingFlags.NonPublic | BindingFlags.Instance);
-            Until(() => field.GetValue(Game) != null);
             Manager = (ControllerManager)field.GetValue(Game);
             Until(() => Manager.GetControllers(typeof(MenuController)).Count > 0);
         }
