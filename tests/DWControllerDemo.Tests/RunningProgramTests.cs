@@ -100,7 +100,8 @@ namespace DWControllerDemo.Tests
                 Controller controller = Assert.Single(program.Manager.GetControllers(type));
                 Assert.IsType(type, controller);
                 Assert.Equal(ControllerType.PC_ONLY, controller.playerControllerType);
-                Assert.Equal(0, controller.playerNumber);
+                Assert.Equal(1, controller.playerNumber);
+                Assert.Equal(PlayerIndex.One, controller.playerIndex);
             }
         }
 
@@ -129,6 +130,7 @@ namespace DWControllerDemo.Tests
                     Assert.IsType(type, controller);
                     Assert.Equal(ControllerType.XBOX_ONLY, controller.playerControllerType);
                     Assert.Equal(PlayerIndex.One, controller.playerIndex);
+                    Assert.Equal(1, controller.playerNumber);
                 }
             }
             finally
@@ -139,22 +141,40 @@ namespace DWControllerDemo.Tests
             ControllerManager.onControllerRemoved -= onRemoved;
         }
 
-        [Fact]
-        public void PadAttachedBeforeTheFirstUpdateGetsThePcAndXboxControllers()
+        static void AssertSingleOfEachType(ControllerManager manager, ControllerType kind, PlayerIndex index)
         {
-            int pad = RunningProgram.AttachPad();
+            foreach (Type type in ControllerTypes)
+                Assert.Single(manager.GetControllers(type), c => c.playerControllerType == kind && c.playerIndex == index);
+        }
+
+        [Fact]
+        public void PadsAttachedBeforeTheFirstUpdateGiveTheKeyboardOnePcAndXboxControllerUntilUnplugged()
+        {
+            RunningProgram.AttachPad();
+            RunningProgram.AttachPad();
             try
             {
-                RunningProgram.Until(() => GamePad.GetState(PlayerIndex.One).IsConnected);
+                RunningProgram.Until(() => GamePad.GetState(PlayerIndex.Two).IsConnected);
                 ControllerManager manager = new ControllerManager(ControllerManager.clientSize.X, ControllerManager.clientSize.Y, new List<Type>(ControllerTypes));
                 manager.Update();
-                foreach (Type type in ControllerTypes)
-                    Assert.Contains(manager.GetControllers(type),
-                        c => c.playerControllerType == ControllerType.PC_AND_XBOX && c.playerIndex == PlayerIndex.One);
+                manager.Update();
+                AssertSingleOfEachType(manager, ControllerType.PC_AND_XBOX, PlayerIndex.One);
+                Assert.Equal(3, manager.GetControllers(typeof(MenuController)).Count);
+
+                RunningProgram.DetachPad(0);
+                RunningProgram.Until(() => !GamePad.GetState(PlayerIndex.One).IsConnected);
+                manager.Update();
+                AssertSingleOfEachType(manager, ControllerType.PC_AND_XBOX, PlayerIndex.Two);
+
+                RunningProgram.DetachPad(0);
+                RunningProgram.Until(() => !GamePad.GetState(PlayerIndex.Two).IsConnected);
+                manager.Update();
+                AssertSingleOfEachType(manager, ControllerType.PC_ONLY, PlayerIndex.One);
             }
             finally
             {
-                RunningProgram.DetachPad(pad);
+                RunningProgram.DetachPad(0);
+                RunningProgram.DetachPad(0);
             }
             RunningProgram.Until(() => OnlyKeyboardControllers(program.Manager));
         }

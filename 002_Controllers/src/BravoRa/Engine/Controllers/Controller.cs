@@ -57,7 +57,7 @@ namespace BravoRa.Engine.Controllers
         public Controller(int player)
         {
             playerNumber = player;
-            this.playerIndex = (PlayerIndex)player;
+            this.playerIndex = (PlayerIndex)(player - 1);
 
             mouseState = new MouseState();
             keyboardState = new KeyboardState();
@@ -71,7 +71,7 @@ namespace BravoRa.Engine.Controllers
         /// <param name="pIndex">Player Number (1..n)</param>
         public Controller(PlayerIndex pIndex)
         {
-            this.playerNumber = (int)pIndex - 1;
+            this.playerNumber = (int)pIndex + 1;
             this.playerIndex = pIndex;
 
             gamePadState = new GamePadState();

@@ -88,6 +88,7 @@ namespace BravoRa.Engine.Controllers
                     if (!GamePad.GetState(controllers[i].playerIndex).IsConnected)
                     {
                         controllers.RemoveAt(i);
+                        PlayerCount--;
                         if (onControllerRemoved != null)
                         {
                             onControllerRemoved(i);
@@ -116,7 +117,7 @@ namespace BravoRa.Engine.Controllers
                     for (int k = 0; k < controllerTypes.Count; k++)
                     {
                         ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int) });
-                        object returnObj = ctor.Invoke(new object[] { 0 });
+                        object returnObj = ctor.Invoke(new object[] { 1 });
 
                         if (returnObj is Controller)
                         {
@@ -133,14 +134,18 @@ namespace BravoRa.Engine.Controllers
                 }
             }
             else if(PlayerCount >= 1 
-                && controllers[0].playerControllerType == ControllerType.XBOX_ONLY)
+                && controllers[0].playerControllerType == ControllerType.XBOX_ONLY
+                && controllers[0].playerIndex == i)
             {
                 for (int k = 0; k < controllerTypes.Count; k++)
                 {                   
                     ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int), default(PlayerIndex).GetType() });
-                    object returnObj = ctor.Invoke(new object[] { 0, i });
+                    object returnObj = ctor.Invoke(new object[] { 1, i });
                     if (returnObj is Controller) 
-                        controllers.Add(returnObj as Controller);
+                    {
+                        controllers.Insert(0, returnObj as Controller);
+                        PlayerCount++;
+                    }
                 }
             }
         }
