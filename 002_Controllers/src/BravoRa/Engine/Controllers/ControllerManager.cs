@@ -21,7 +21,7 @@ namespace BravoRa.Engine.Controllers
         private List<Type> controllerTypes;
         private Type controllerTypeCurrent;
 
-        public int PlayerCount = new int();
+        public int PlayerCount;
         public static Point clientSize;
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace BravoRa.Engine.Controllers
             {
                 for (int k = 0; k < controllerTypes.Count; k++)
                 {                   
-                    ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int), default(PlayerIndex).GetType() });
+                    ConstructorInfo ctor = controllerTypes[k].GetConstructor(new[] { typeof(int), typeof(PlayerIndex) });
                     object returnObj = ctor.Invoke(new object[] { 1, i });
                     if (returnObj is Controller) 
                     {
